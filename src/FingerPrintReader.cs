@@ -265,6 +265,7 @@ namespace XamarinPOC1
 
 			// reopen and check the device in case anything crashed.
 			initialiseScannerBackground();
+			inUse = false;
 		}
 
 
@@ -275,6 +276,7 @@ namespace XamarinPOC1
 		public int readFinger(IFingerPrintUpdate UpdateInterface, Activity activity)
 		{
 			this.UpdateInterface = UpdateInterface;
+			inUse = true;
 
 			ThreadPool.QueueUserWorkItem (o => readFingers());
 
@@ -319,7 +321,7 @@ namespace XamarinPOC1
 		public int captureTemplate(IFingerPrintUpdate UpdateInterface, Activity activity)
 		{
 			this.UpdateInterface = UpdateInterface;
-
+			inUse = true;
 
 			ThreadPool.QueueUserWorkItem (o => captureTemplate());
 
@@ -473,6 +475,7 @@ namespace XamarinPOC1
 				}
 
 			}
+			inUse = false;
 
 		}
 

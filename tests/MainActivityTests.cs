@@ -132,6 +132,20 @@ namespace XamarinPOC1.Tests
         }
 
         [Fact]
+        public void Verify_while_an_identify_waits_for_its_finger_shows_device_in_use()
+        {
+            Start();
+            Click(Resource.Id.button2);
+
+            Click(Resource.Id.button2);
+
+            Assert.Equal(InUse, Text(Resource.Id.textView2));
+            Place(Math.PI / 2);
+            Assert.Equal(NoHit, WaitFor(Resource.Id.textView2, t => t != InUse));
+            Assert.Equal(NoHit, Verify());
+        }
+
+        [Fact]
         public void Soft_reset_drops_the_connection_until_a_failed_verify_reopens_it()
         {
             Start();
