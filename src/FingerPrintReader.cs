@@ -474,6 +474,7 @@ namespace XamarinPOC1
 					}
 				}
 
+				insertUser ("", "", templateList.Select (t => t.GetData ()).ToList (), null);
 			}
 			inUse = false;
 

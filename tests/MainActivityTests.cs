@@ -132,6 +132,23 @@ namespace XamarinPOC1.Tests
         }
 
         [Fact]
+        public void Record_finger_enrols_it_under_a_new_id()
+        {
+            Start();
+            int before = Records();
+            Place(0);
+
+            Click(Resource.Id.button3);
+
+            Assert.Matches(@"^Finger Print Captured with Quality:\d+$", WaitFor(Resource.Id.textView3, t => t != "Recording finger"));
+            Place(0, noise: 20);
+            Assert.Matches("^user found - id:" + (before + 1) + @"\d{4}$", Verify());
+            Assert.Equal(before + 1, Records());
+            Place(Math.PI / 2);
+            Assert.Equal(NoHit, Verify());
+        }
+
+        [Fact]
         public void Verify_while_an_identify_waits_for_its_finger_shows_device_in_use()
         {
             Start();
