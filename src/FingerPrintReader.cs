@@ -94,7 +94,9 @@ namespace XamarinPOC1
 		/// </summary>
 		private Boolean initialiseScannerCompact()
 		{
-
+			// Clear the flags of an earlier attempt, so the loop waits for this one.
+			scannerInitialised = false;
+			scannerInitialiseError = false;
 
 			// Process in background
 			ThreadPool.QueueUserWorkItem (o => initialiseScannerBackground());
@@ -294,12 +296,17 @@ namespace XamarinPOC1
 
 
 			// Returns the number of records in the database
-			morphoDatabase.GetNbTotalRecord (totalRecords);
+			int result = morphoDatabase.GetNbTotalRecord (totalRecords);
 
 			// return the number of records used in the database
 			morphoDatabase.GetNbUsedRecord (currentRecords);
 			morphoDatabase.GetMaxUser (fieldMaxRecord, fingersRecords);
 			morphoDatabase.GetNbFreeRecord (freeRecords);
+
+			// Without a connection or database the counts stay 0, so the error is shown instead.
+			if (result != (int)ErrorCodes.MorphoOK) {
+				return "Error: " + new ErrorUtility ().ErrorMessage (result) + "  Code: " + result;
+			}
 
 			// If the used count reads 0 while capacity and free counts are positive, it is
 			// recomputed as max minus free. For example, 5000 max and 4990 free gives 10 current.
@@ -316,7 +323,7 @@ namespace XamarinPOC1
 
 		/// <summary>
 		/// Returns MorphoOK straight away. Images and quality arrive later through
-		/// captureTemplateBitmap and updateImageView.
+		/// captureTemplateBitmap and updateImageView, and so does a failed capture's error code.
 		/// </summary>
 		public int captureTemplate(IFingerPrintUpdate UpdateInterface, Activity activity)
 		{
@@ -364,7 +371,7 @@ namespace XamarinPOC1
 				// stores the user with no templates.
 				if (templateByteList != null && templateByteList.Count > 0)
 				{
-					for (int i = 0; i < templateByteList.Count; i++)
+					for (int i = 0; i < templateByteList.Count && result == (int)ErrorCodes.MorphoOK; i++)
 					{
 						Template template = new Template();
 						template.SetData(templateByteList.ElementAt(i));
@@ -475,6 +482,11 @@ namespace XamarinPOC1
 				}
 
 				insertUser ("", "", templateList.Select (t => t.GetData ()).ToList (), null);
+			}
+			else
+			{
+				// A failed capture is shown as an error code in the quality text.
+				UpdateInterface.updateImageView (null, new ErrorUtility ().ErrorMessage (result), result, fingerindex);
 			}
 			inUse = false;
 

@@ -214,8 +214,7 @@ namespace XamarinPOC1
 
             verfiyFinger.Click += (o, x) =>
             {
-                // The verify button checks whether the device is in use before scanning. The enrol
-                // button does not.
+                // Both buttons check whether the device is in use before scanning.
                 if (fingerPrintReader.deviceInUse())
                 {
                     textView2.Text = "Device In Use - Wait for device to finish and try again";
@@ -237,6 +236,11 @@ namespace XamarinPOC1
 
             recordFinger.Click += (o, x) =>
             {
+                if (fingerPrintReader.deviceInUse())
+                {
+                    textView3.Text = "Device In Use - Wait for device to finish and try again";
+                    return;
+                }
                 verify = false;
 
                 updateMe = textView3;
@@ -276,7 +280,8 @@ namespace XamarinPOC1
         {
             base.OnResume();
             // A fresh reader is created on every resume. Together with OnCreate, this means a cold
-            // start initialises the scanner twice.
+            // start initialises the scanner twice. The old reader is closed first.
+            fingerPrintReader.close();
             fingerPrintReader = new FingerPrintReader();
             fingerPrintReader.initialiseScanner(this, this);
         }

@@ -20,6 +20,7 @@ namespace XamarinPOC1.Tests
     {
         const string InUse = "Device In Use - Wait for device to finish and try again";
         static readonly string NoHit = "Error: No Hit  Code: " + ErrorCodes.MorphoErrorNoHit;
+        static readonly string ConnectionError = "Error: Connection Error - Could not connect to sensor  Code: " + ErrorCodes.MorphoErrorCom;
         static readonly string Finger = Path.Combine(Path.GetTempPath(), "xamarinpoc1-test-finger.pgm");
 
         readonly Instrumentation host = new Instrumentation();
@@ -170,7 +171,11 @@ namespace XamarinPOC1.Tests
 
             Click(Resource.Id.button4);
 
-            Assert.Equal("Error: Connection Error - Could not connect to sensor  Code: " + ErrorCodes.MorphoErrorCom, Verify());
+            Click(Resource.Id.button1);
+            Assert.Equal(ConnectionError, Text(Resource.Id.textView1));
+            Click(Resource.Id.button3);
+            Assert.Equal("Error - Code: " + ErrorCodes.MorphoErrorCom, WaitFor(Resource.Id.textView_sensorquality, t => t != null));
+            Assert.Equal(ConnectionError, Verify());
             Assert.Equal(NoHit, Verify());
         }
 
