@@ -485,7 +485,7 @@ namespace XamarinPOC1
 			}
 			else
 			{
-				// A failed capture is shown as an error code in the quality text.
+				// A failed capture shows its error text as feedback and its code in the quality text.
 				UpdateInterface.updateImageView (null, new ErrorUtility ().ErrorMessage (result), result, fingerindex);
 			}
 			inUse = false;
