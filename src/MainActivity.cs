@@ -47,8 +47,7 @@ namespace XamarinPOC1
         {
 
 
-            // A result of 0 is treated as success.
-            if (result == 0)
+            if (result == (int)ErrorCodes.MorphoOK)
             {
                 updateMe.Text = "user found - id:" + sensorID;
             }
