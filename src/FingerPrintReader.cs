@@ -161,8 +161,7 @@ namespace XamarinPOC1
 
 			morphoDevice.CloseDevice ();
 
-			int result = morphoDevice.OpenUsbDevice (DeviceName, 0);
-			scannerErrorCode = result;
+			scannerErrorCode = morphoDevice.OpenUsbDevice (DeviceName, 0);
 
 			if (scannerErrorCode == (int)ErrorCodes.MorphoOK) {
 				scannerInitialised = true;
@@ -454,7 +453,7 @@ namespace XamarinPOC1
 
 				int templateCount = templatelist.NbTemplate;
 
-				List<Com.Morpho.Morphosmart.Sdk.Template> templateList = new System.Collections.Generic.List<Com.Morpho.Morphosmart.Sdk.Template>();
+				List<Template> templateList = new List<Template>();
 
 				for (int i = 0; i < templateCount; i++)
 				{
@@ -505,14 +504,12 @@ namespace XamarinPOC1
 
 
 
-			byte[] lSrc = lFingerBuffer;
+			byte[] lMorphoImageColor = new byte[lFingerBuffer.Length * 4];
 
-			byte[] lMorphoImageColor = new byte[lSrc.Length * 4];
-
-			for (int i = 0; i < lSrc.Length; i++)
+			for (int i = 0; i < lFingerBuffer.Length; i++)
 			{
-				lMorphoImageColor[i * 4] = (lMorphoImageColor[i * 4 + 1] = (lMorphoImageColor[i * 4 + 2] = lSrc[i]));
-				lMorphoImageColor[i * 4 + 3] = (Byte)255;
+				lMorphoImageColor[i * 4] = (lMorphoImageColor[i * 4 + 1] = (lMorphoImageColor[i * 4 + 2] = lFingerBuffer[i]));
+				lMorphoImageColor[i * 4 + 3] = 255;
 			}
 
 			 
